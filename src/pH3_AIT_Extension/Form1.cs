@@ -168,7 +168,7 @@ namespace pH3_AIT_Extension
 
             backgroundWorker1.ReportProgress(70, "Generation mshcMigrate configuration file");
 
-            var content = File.ReadAllText(foldername + "\\" + "Help3.mshcMigrate", Encoding.UTF8);
+            var content = File.ReadAllText(Path.Combine(foldername, "Help3.mshcMigrate"), Encoding.UTF8);
 
             const string oldSrcBase = "MigrateSrc=   \"\"";
             const string oldDstBase = "MigrateDst=   \"\"";
@@ -193,7 +193,7 @@ namespace pH3_AIT_Extension
             content = content.Replace(oldDstBase, "MigrateDst=   \"" + Directory.GetParent(projectFile[0]) + "\"");
 
 
-            File.WriteAllText(foldername + "\\" + "Help3.mshcMigrate", content, Encoding.UTF8);
+            File.WriteAllText(Path.Combine(foldername, "Help3.mshcMigrate"), content, Encoding.UTF8);
 
             backgroundWorker1.ReportProgress(100, "Finished...");
         }

@@ -59,5 +59,20 @@ namespace pH3_AIT_Extension.Tests
             Assert.Equal("", F1Of(folder, "no_id"));
             Assert.Equal("Keep.This", F1Of(folder, "filled"));
         }
+
+        [Fact]
+        public void Writes_and_replaces_the_migrate_paths()
+        {
+            var folder = NewHelpProject();
+            var migrate = Path.Combine(folder, "Help3.mshcMigrate");
+            var expected = "MigrateSrc=   \"" + Path.Combine(folder, "demo.hhp") + "\"\r\nMigrateDst=   \"" + folder + "\"\r\n";
+
+            RunIn(folder);
+            Assert.Equal(expected, File.ReadAllText(migrate));
+
+            File.WriteAllText(migrate, "MigrateSrc=   \"C:\\old\\old.hhp\"\r\nMigrateDst=   \"C:\\old\"\r\n");
+            RunIn(folder);
+            Assert.Equal(expected, File.ReadAllText(migrate));
+        }
     }
 }
