@@ -99,7 +99,7 @@ namespace pH3_AIT_Extension
                 var currentPage = Path.GetFileName(f);
                 var currentPageWoExtension = Path.GetFileNameWithoutExtension(f);
 
-                var rIDMatch = new Regex("<meta name=\"Microsoft.Help.Id\" content=\"(?<id>.*)\"");
+                var rIDMatch = new Regex("<meta name=\"Microsoft.Help.Id\" content=\"(?<id>[^\"]*)\"");
                 var match = rIDMatch.Match(fileText);
 
                 if (match.Success)
@@ -210,6 +210,8 @@ namespace pH3_AIT_Extension
 
         private void backgroundWorker1_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+                MessageBox.Show(this, e.Error.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
             Application.Exit();
         }
 

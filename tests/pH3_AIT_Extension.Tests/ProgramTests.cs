@@ -34,12 +34,15 @@ namespace pH3_AIT_Extension.Tests
         }
 
         // starts the program as a user does, with the help project as its current directory
-        private static void RunIn(string folder)
+        private static void RunIn(string folder, bool closes = true)
         {
             var exe = Path.Combine(AppContext.BaseDirectory, "pH3_AIT_Extension.exe");
             using (var process = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\"") { WorkingDirectory = folder }))
             {
-                Assert.True(process.WaitForExit(120000), "the program did not close by itself");
+                var closed = process.WaitForExit(closes ? 120000 : 10000);
+                if (!closed)
+                    process.Kill();
+                Assert.True(closed == closes, closes ? "the program did not close by itself" : "the program closed without reporting its failure");
             }
         }
 
@@ -51,6 +54,8 @@ namespace pH3_AIT_Extension.Tests
             WriteTopic(folder, "page_beta", "<meta name=\"Microsoft.Help.Id\" content=\"9999\"/>", "");
             WriteTopic(folder, "no_id", "", "");
             WriteTopic(folder, "filled", "<meta name=\"Microsoft.Help.Id\" content=\"1001\"/>", "Keep.This");
+            File.WriteAllText(Path.Combine(folder, "html", "one_line.htm"),
+                "<html><head><meta name=\"Microsoft.Help.Id\" content=\"1001\"/><meta name=\"Microsoft.Help.F1\" content=\"\"/></head></html>\r\n");
 
             RunIn(folder);
 
@@ -58,6 +63,7 @@ namespace pH3_AIT_Extension.Tests
             Assert.Equal("IDH_Beta", F1Of(folder, "page_beta"));
             Assert.Equal("", F1Of(folder, "no_id"));
             Assert.Equal("Keep.This", F1Of(folder, "filled"));
+            Assert.Equal("IDH_Alpha", F1Of(folder, "one_line"));
         }
 
         [Fact]
@@ -73,6 +79,10 @@ namespace pH3_AIT_Extension.Tests
             File.WriteAllText(migrate, "MigrateSrc=   \"C:\\old\\old.hhp\"\r\nMigrateDst=   \"C:\\old\"\r\n");
             RunIn(folder);
             Assert.Equal(expected, File.ReadAllText(migrate));
+
+            // a failure, here a missing Help3.mshcMigrate, is reported and waits for the user
+            File.Delete(migrate);
+            RunIn(folder, closes: false);
         }
     }
 }
