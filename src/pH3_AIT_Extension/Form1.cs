@@ -20,7 +20,7 @@ namespace pH3_AIT_Extension
             Shown += Form1_Shown;
         }
 
-        private void Form1_Shown(Object sender, EventArgs e)
+        private void Form1_Shown(object sender, EventArgs e)
         {
             backgroundWorker1 = new BackgroundWorker();
             backgroundWorker1.WorkerReportsProgress = true;
@@ -30,7 +30,7 @@ namespace pH3_AIT_Extension
             backgroundWorker1.RunWorkerAsync();
         }
 
-        private void backgroundWorker1_DoWork(Object sender, DoWorkEventArgs e)
+        private void backgroundWorker1_DoWork(object sender, DoWorkEventArgs e)
         {
 
             #region Get currrent directory info
@@ -196,8 +196,9 @@ namespace pH3_AIT_Extension
             File.WriteAllText(Path.Combine(foldername, "Help3.mshcMigrate"), content, Encoding.UTF8);
 
             backgroundWorker1.ReportProgress(100, "Finished...");
+
+            #endregion
         }
-        #endregion
 
         #region handle GUI processing of background worker taask
 
