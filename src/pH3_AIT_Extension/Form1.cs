@@ -72,13 +72,10 @@ namespace pH3_AIT_Extension
 
                 foreach (Match match in matches)
                 {
-                    var contextString = match.Groups["cs"].Value;
-                    var pageID = match.Groups["id"].Value;
-
                     cs.Add(new context_sensitive()
                     {
-                        contextString = contextString,
-                        pageID = pageID
+                        contextString = match.Groups["cs"].Value,
+                        pageID = match.Groups["id"].Value
                     });
 
                 }
@@ -105,12 +102,11 @@ namespace pH3_AIT_Extension
                 if (match.Success)
                 {
 
-                    var value = match.Groups["id"].Value;
                     overviewFileList.Add(new help_properties()
                     {
                         filename = currentPage,
                         filenameWoExtension = currentPageWoExtension,
-                        pageID = value
+                        pageID = match.Groups["id"].Value
                     }
                         );
 
